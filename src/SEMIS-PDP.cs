@@ -90,8 +90,8 @@ namespace SEMIS_PDP
             // Row 0 is the header. Every cell already ends with its separator: a comma in columns
             // 0 and 1, a newline in column 2. This lets rows be joined by plain concatenation.
             DateCSVarray = new string[gyoulength, retsulength];
-            Numandfirstdate = new string[gyoulength, 2];
-            Numandlastdate = new string[gyoulength, 2];
+            Numandfirstdate = new string[Math.Max(gyoulength, matchsfirstdate.Count + 1), 2];
+            Numandlastdate = new string[Math.Max(gyoulength, matcheslastdate.Count + 1), 2];
             DateCSVarray[0, 0] = "登録路線番号,";
             DateCSVarray[0, 1] = "初期工事完了日,";
             DateCSVarray[0, 2] = "最新工事完了日\n";
@@ -201,7 +201,7 @@ namespace SEMIS_PDP
             // wins. A number with no matching block keeps the "無し," written on its last miss.
             for (i = 1; i < gyoulength; i++)
             {
-                for (j = 1; j < gyoulength; j++)
+                for (j = 1; j < Numandfirstdate.GetLength(0); j++)
                 {
                     if (DateCSVarray[i, 0] == Numandfirstdate[j, 0])
                     {
@@ -218,7 +218,7 @@ namespace SEMIS_PDP
             // Same join for the latest dates, with "無し\n" as the fallback.
             for (i = 1; i < gyoulength; i++)
             {
-                for (j = 1; j < gyoulength; j++)
+                for (j = 1; j < Numandlastdate.GetLength(0); j++)
                 {
                     if (DateCSVarray[i, 0] == Numandlastdate[j, 0])
                     {

@@ -119,16 +119,18 @@ namespace SEMIS_PDP.Tests
             string noDates = Block.Replace("10001", "20002").Replace("初期工事", "その他").Replace("最新工事", "その他");
             // The route number is not the first Attr after designedBy="TGS">, so its block is never matched.
             string unmatched = Block.Replace("10001", "20003").Replace("designedBy=\"TGS\">", "designedBy=\"TGS\"><Attr name=\"名称\" type=\"STR\">x</Attr>");
-            var xRC = new XMLReplaceClass { saftxt = onlyFirst + noDates + unmatched };
+            // A block without a route number still counts as a block, so there are more blocks than numbers.
+            string noNumber = Block.Replace("<Attr name=\"登録路線番号\" type=\"STR\">10001</Attr>", "");
+            var xRC = new XMLReplaceClass { saftxt = noNumber + noDates + unmatched + onlyFirst };
 
             string[,] rows = xRC.GetDate();
 
             Assert.Equal(new[,]
             {
                 { "登録路線番号,", "初期工事完了日,", "最新工事完了日\n" },
-                { "20001,", "19850401,", "無し\n" },
                 { "20002,", "無し,", "無し\n" },
                 { "20003,", "無し,", "無し\n" },
+                { "20001,", "19850401,", "無し\n" },
             }, rows);
         }
 
